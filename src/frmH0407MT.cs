@@ -10,6 +10,13 @@ namespace H0407MT
 {
     public partial class frmH0407MT : System.Windows.Forms.Form
     {
+        // cboKUBUN.SelectedIndex と区分コードの差
+        private const int F検索 = 1;
+        private string mstrNextFocus = "";
+        // 終了時は検証で警告も取消もしない
+        private bool mblnChk_Cancel;
+        private bool mblnEOS;
+
         private void EditingControl_DoubleClick(object sender, EventArgs e)
         {
             switch (mrsMeisai.CurrentCell.Name ?? "")
@@ -234,6 +241,12 @@ namespace H0407MT
                         break;
                     }
 
+                case "chkDelete":
+                    {
+                        modH0407MT.gudtMeisai[intMRow + 1].intchkDelete = Conversions.ToBoolean(e.FormattedValue) ? 1 : 0;
+                        break;
+                    }
+
                 case "UKIN":
                     {
                         decimal decUkin = Conversions.ToDecimal(e.FormattedValue);
@@ -324,12 +337,10 @@ namespace H0407MT
                         break;
                     }
 
-                // An unknown tax class only sets the message; the row data is still written below,
-                // and the return value depends on which branch returns first.
+                // An unknown tax class is refused before the row data is written.
                 default: // 税区分不正
                     {
-                        Desc = modMessage.gstrMsg税区分不正;
-                        break;
+                        return modMessage.gstrMsg税区分不正;
                     }
             }
 
@@ -827,6 +838,193 @@ namespace H0407MT
             // with slot 0 unused.
             udtMB_RowList.CopyTo(modH0407MT.gobjIDOTZ.mudtMB, 1);
             return intRet;
+        }
+
+        private void frmH0407MT_Load(object sender, EventArgs e)
+        {
+            cboKUBUN.Items.AddRange(new object[] { "1:振替出", "2:振替入" });
+            cboKUBUN.SelectedIndex = 0;
+            txtSDate.Text = Strings.Format(DateAndTime.Today, "yyyyMMdd");
+            txtDDate.Text = txtSDate.Text;
+            // 下代非表示
+            if (modH0407MT.gintIni下代表示 == 0)
+            {
+                mrsMeisai.Columns["DKIN"].Visible = false;
+                mrsMeisai.Columns["DKEI"].Visible = false;
+                lblTDkei.Visible = false;
+            }
+
+            subInit_Meisai();
+        }
+
+        // 新規伝票の準備
+        private void subInit_Meisai()
+        {
+            modH0407MT.gudtMeisai = new clsIDOT.ClsIDOT.Data_M[2];
+            modH0407MT.gudtIniValue = new modH0407MT.MasterInfo[2];
+            modH0407MT.genmMode = modH0407MT.処理Mode.新規;
+            modH0407MT.gintReadMax = 0;
+            mrsMeisai.Rows.Clear();
+            mrsMeisai.RowCount = 1;
+            subTotal_Mrs();
+        }
+
+        private void mrsMeisai_EditingControlShowing(object sender, DataGridViewEditingControlShowingEventArgs e)
+        {
+            e.Control.DoubleClick -= EditingControl_DoubleClick;
+            e.Control.DoubleClick += EditingControl_DoubleClick;
+        }
+
+        // マスタ検索（5:部門）。選んだコード、取消は -1
+        private int fnc検索ByMasterGet(int intMaster, object objKey)
+        {
+            if (intMaster != 5)
+            {
+                return -1;
+            }
+
+            using (var frm = new Form { Text = "部門検索", StartPosition = FormStartPosition.CenterParent, ClientSize = new Size(260, 300) })
+            {
+                var lst = new ListBox { Name = "lstBUMON", Dock = DockStyle.Fill };
+                foreach (System.Data.DataRow row in modMyMF_IndexGet.gdtbBUMON.Rows)
+                {
+                    lst.Items.Add(Conversions.ToString(row["cd"]) + " " + Conversions.ToString(row["nm"]));
+                }
+
+                var btnOK = new Button { Text = "OK", DialogResult = DialogResult.OK, Dock = DockStyle.Bottom };
+                var btnCancel = new Button { Text = "取消", DialogResult = DialogResult.Cancel, Dock = DockStyle.Bottom };
+                lst.DoubleClick += (s, ev) => frm.DialogResult = DialogResult.OK;
+                frm.Controls.AddRange(new Control[] { lst, btnOK, btnCancel });
+                frm.AcceptButton = btnOK;
+                frm.CancelButton = btnCancel;
+                if (frm.ShowDialog(this) != DialogResult.OK || lst.SelectedIndex < 0)
+                {
+                    return -1;
+                }
+
+                return Conversions.ToInteger(modMyMF_IndexGet.gdtbBUMON.Rows[lst.SelectedIndex]["cd"]);
+            }
+        }
+
+        // 行全体の背景色
+        private void ChageRowColor(int intMRow, Color color)
+        {
+            foreach (DataGridViewCell cell in mrsMeisai.Rows[intMRow].Cells)
+            {
+                cell.Style.BackColor = color;
+            }
+        }
+
+        // 行の文字色（削除行は灰色）
+        private void SetForeColor(int intMRow)
+        {
+            Color color = modH0407MT.gudtMeisai[intMRow + 1].intchkDelete == 0 ? Color.Black : Color.Gray;
+            foreach (DataGridViewCell cell in mrsMeisai.Rows[intMRow].Cells)
+            {
+                cell.Style.ForeColor = color;
+            }
+        }
+
+        // セット商品のバラ明細を追加し、その件数を返す。バラが商品マスタになければ -1
+        private int fncAdd移動バラ(clsIDOT.ClsIDOT.Data_M udtM, ref List<clsIDOT.ClsIDOT.Data_M> udtMB_RowList)
+        {
+            var objSYOHN = new clsSYOHN.mclsSYOHN(modH0407MT.gobjCommDB);
+            int intCnt = 0;
+            foreach (System.Data.DataRow row in modH0407MT.fncGetBara(udtM.lngJAN).Rows)
+            {
+                if (!objSYOHN.fnc商品_get(modH0407MT.gintIni会社, modH0407MT.gobjIDOTZ.mudtKey.intTENPO, Conversions.ToLong(row["baracd"])) || objSYOHN.mudtSYOHN[0].mintDELDATE != 0)
+                {
+                    return -1;
+                }
+
+                var udtSYOHN = objSYOHN.mudtSYOHN[0];
+                var udtB = udtM;
+                intCnt += 1;
+                udtB.intBGYO = intCnt;
+                udtB.intMKUBN = udtSYOHN.mintSETKUB;
+                udtB.lngJAN = udtSYOHN.mlngCD;
+                udtB.intBUMON = udtSYOHN.mintBUMON;
+                udtB.intTAXKUBN = udtSYOHN.mintSIRTAX;
+                udtB.intSIIRE = udtSYOHN.mintSIIRE;
+                udtB.intMAKER = udtSYOHN.mintMAKER;
+                udtB.intITAK = udtSYOHN.mintITAK;
+                udtB.decDKIN = udtSYOHN.mdecDKIN;
+                udtB.decDKINS = udtSYOHN.mdecDKINS;
+                udtB.decUKIN = udtSYOHN.mdecUKIN;
+                udtB.decUKINS = udtSYOHN.mdecUKINS;
+                udtB.decKOSU = udtM.decKOSU * Conversions.ToDecimal(row["kosu"]);
+                udtB.decDKEI = modMyTool.fncRound(udtB.decDKIN * udtB.decKOSU, 0, modH0407MT.gintRound原価);
+                udtB.decDKEIS = modMyTool.fncRound(udtB.decDKINS * udtB.decKOSU, 0, modH0407MT.gintRound原価);
+                udtB.decUKEI = modMyTool.fncRound(udtB.decUKIN * udtB.decKOSU, 0, modH0407MT.gintRound売価);
+                udtB.decUKEIS = modMyTool.fncRound(udtB.decUKINS * udtB.decKOSU, 0, modH0407MT.gintRound売価);
+                udtMB_RowList.Add(udtB);
+            }
+
+            return intCnt;
+        }
+
+        // 登録
+        private void btn登録_Click(object sender, EventArgs e)
+        {
+            if (!mrsMeisai.EndEdit())
+            {
+                return;
+            }
+
+            if (fncMake振替Data(modH0407MT.genmMode) < 0)
+            {
+                if (!mblnChk_Cancel)
+                {
+                    MessageBox.Show(modMessage.gstrMsgバラ未登録, "確認", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                }
+
+                return;
+            }
+
+            modH0407MT.gobjIDOTZ.fnc振替_upd();
+            subInit_Meisai();
+        }
+
+        // 終了
+        private void btn終了_Click(object sender, EventArgs e)
+        {
+            mblnChk_Cancel = true;
+            Close();
+        }
+
+        // 伝票番号の伝票を読込。なければ新規伝票
+        private void txtDenp_Leave(object sender, EventArgs e)
+        {
+            var withBlock = modH0407MT.gobjIDOTZ;
+            withBlock.mudtKey.intKAISYA = modH0407MT.gintIni会社;
+            withBlock.mudtKey.intTENPO = modMyTool.fncCheck_CInt(txtTenpo.Text);
+            withBlock.mudtKey.intDENP = modMyTool.fncCheck_CInt(txtDenp.Text);
+            int intCnt = withBlock.fnc振替_get();
+            if (intCnt == 0 && modH0407MT.genmMode == modH0407MT.処理Mode.新規)
+            {
+                return;
+            }
+
+            subInit_Meisai();
+            if (intCnt == 0)
+            {
+                return;
+            }
+
+            modH0407MT.gudtMeisai = new clsIDOT.ClsIDOT.Data_M[intCnt + 2];
+            Array.Copy(withBlock.mudtM, modH0407MT.gudtMeisai, intCnt + 1);
+            modH0407MT.gudtIniValue = new modH0407MT.MasterInfo[intCnt + 2];
+            modH0407MT.gintReadMax = intCnt;
+            modH0407MT.genmMode = modH0407MT.処理Mode.修正;
+            txtSDate.Text = withBlock.mudtKey.intS_DATE.ToString();
+            txtDDate.Text = withBlock.mudtKey.intDDATE.ToString();
+            cboKUBUN.SelectedIndex = withBlock.mudtKey.intKUBN - F検索;
+            txtBiko.Text = withBlock.mudtM[1].strMEMO;
+            chkPrint.Checked = withBlock.mudtM[1].intDENPR == 1;
+            txt振替種別.Text = withBlock.mudtM[1].intFRKUBN.ToString();
+            txtTanto.Text = withBlock.mudtM[1].lngTANTO.ToString();
+            subDisp_MrsGrid(withBlock.mudtKey, intCnt);
+            subTotal_Mrs();
         }
     }
 }
