@@ -15,6 +15,7 @@ namespace H0407MT.Tests
         private static bool mblnInit;
         protected readonly frmH0407MT frm;
         protected string mstrDialog;
+        private readonly Timer tmrAnswer = new Timer { Interval = 50 };
 
         protected FormTest()
         {
@@ -61,21 +62,20 @@ namespace H0407MT.Tests
         // Answers the next modal dialog from code; mstrDialog keeps its title.
         protected void Answer(Action<Form> act)
         {
-            var tmr = new Timer { Interval = 50 };
-            tmr.Tick += (s, e) =>
+            tmrAnswer.Tick += (s, e) =>
             {
                 foreach (Form dlg in Application.OpenForms)
                 {
                     if (dlg.Modal)
                     {
-                        tmr.Dispose();
+                        tmrAnswer.Stop();
                         mstrDialog = dlg.Text;
                         act(dlg);
                         return;
                     }
                 }
             };
-            tmr.Start();
+            tmrAnswer.Start();
         }
 
         protected static void Raise(Control ctl, string strOn)
@@ -85,6 +85,7 @@ namespace H0407MT.Tests
 
         public void Dispose()
         {
+            tmrAnswer.Dispose();
             if (!frm.IsDisposed)
             {
                 frm.btn終了.PerformClick();
