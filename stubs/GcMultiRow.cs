@@ -40,6 +40,8 @@ namespace GrapeCity.Win.MultiRow
 
         protected override void OnCellLeave(DataGridViewCellEventArgs e)
         {
+            // After the rows are cleared, Mono leaves a current cell of column -1.
+            if (e.ColumnIndex < 0) return;
             base.OnCellLeave(e);
             CellLeave?.Invoke(this, new CellEventArgs());
         }
