@@ -46,7 +46,7 @@ namespace H0407MT
 
             mrsMeisai = new GcMultiRow { Location = new Point(10, 70), Size = new Size(990, 420) };
             subAddCell(new NumericUpDownCell(), "JAN", "JAN", 120, false);
-            subAddCell(new DataGridViewTextBoxCell(), "JAN_NM", "商品名", 170, true);
+            subAddCell(new DataGridViewTextBoxCell(), "JAN_NM", "商品名", 150, true);
             subAddCell(new NumericUpDownCell(), "BUMON", "部門", 50, false);
             subAddCell(new DataGridViewTextBoxCell(), "BUMON_NM", "部門名", 100, true);
             subAddCell(new NumericUpDownCell(), "KOSU", "数量", 60, false);
@@ -54,7 +54,7 @@ namespace H0407MT
             subAddCell(new NumericUpDownCell(), "DKEI", "原価金額", 90, true);
             subAddCell(new NumericUpDownCell(), "UKIN", "売価", 80, false);
             subAddCell(new NumericUpDownCell(), "UKEI", "売価金額", 90, true);
-            subAddCell(new DataGridViewTextBoxCell(), "ZAIKO", "在庫", 90, true);
+            subAddCell(new DataGridViewTextBoxCell(), "ZAIKO", "在庫", 70, true);
             subAddCell(new DataGridViewTextBoxCell(), "EOS", "EOS", 40, true);
             subAddCell(new DataGridViewCheckBoxCell(), "chkDelete", "削除", 40, false);
             mrsMeisai.CellValidating += mrsMeisai_CellValidating;
@@ -89,7 +89,13 @@ namespace H0407MT
 
         private void subAddCell(DataGridViewCell cell, string strName, string strHeader, int intWidth, bool blnReadOnly)
         {
-            mrsMeisai.Columns.Add(new DataGridViewColumn(cell) { Name = strName, HeaderText = strHeader, Width = intWidth, ReadOnly = blnReadOnly });
+            var col = new DataGridViewColumn(cell) { Name = strName, HeaderText = strHeader, Width = intWidth, ReadOnly = blnReadOnly };
+            if (cell is NumericUpDownCell)
+            {
+                col.DefaultCellStyle.Alignment = DataGridViewContentAlignment.MiddleRight;
+            }
+
+            mrsMeisai.Columns.Add(col);
         }
     }
 }

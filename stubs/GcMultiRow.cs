@@ -120,11 +120,6 @@ namespace GrapeCity.Win.MultiRow
     // A numeric cell: edited in a NumericUpDownEditingControl, validated as a number (0 when empty).
     public class NumericUpDownCell : DataGridViewTextBoxCell
     {
-        public NumericUpDownCell()
-        {
-            Style.Alignment = DataGridViewContentAlignment.MiddleRight;
-        }
-
         public override Type EditType => typeof(NumericUpDownEditingControl);
 
         public override Type ValueType => typeof(decimal);

@@ -87,7 +87,9 @@ namespace H0407MT.Tests
             Enter(0, "JAN", "4900000000016");
             Enter(0, "KOSU", "2");
             MarkDeleted(0);
+            Enter(1, "JAN", "4900000000061");
             Assert.Equal(Color.Gray, Grid.Rows[0].Cells["JAN"].Style.ForeColor);
+            Assert.Equal(Color.Black, Grid.Rows[1].Cells["JAN"].Style.ForeColor);
             Assert.Equal("0", frm.lblTkosu.Text);
         }
 
