@@ -55,17 +55,21 @@ namespace GrapeCity.Win.MultiRow
         }
 
         // Enter and Tab commit the edit and move to the next selectable cell.
-        protected override bool ProcessDialogKey(Keys keyData)
+        private bool ProcessNextKey(Keys key)
         {
-            Keys key = keyData & Keys.KeyCode;
-            if (key != Keys.Enter && key != Keys.Tab) return base.ProcessDialogKey(keyData);
+            if (key != Keys.Enter && key != Keys.Tab) return false;
             MoveCell(false);
             return true;
         }
 
+        protected override bool ProcessDialogKey(Keys keyData)
+        {
+            return ProcessNextKey(keyData & Keys.KeyCode) || base.ProcessDialogKey(keyData);
+        }
+
         protected override bool ProcessDataGridViewKey(KeyEventArgs e)
         {
-            return ProcessDialogKey(e.KeyData) || base.ProcessDataGridViewKey(e);
+            return ProcessNextKey(e.KeyCode) || base.ProcessDataGridViewKey(e);
         }
 
         internal void MoveCell(bool first)

@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Windows.Forms;
-using H0407MT;
 using Xunit;
 
 namespace H0407MT.Tests

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.Win.MultiRow;
-using H0407MT;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]

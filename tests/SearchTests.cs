@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using H0407MT;
 using Xunit;
 
 namespace H0407MT.Tests

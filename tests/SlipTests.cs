@@ -1,5 +1,4 @@
 using System.Drawing;
-using H0407MT;
 using Xunit;
 
 namespace H0407MT.Tests
