@@ -6,7 +6,7 @@ db -c "DROP TABLE IF EXISTS bumon, syohn, zaiko, setbara, taxrate, idot" -f db/s
 if [ -z "$DISPLAY" ]; then
     Xvfb :97 -screen 0 1280x1024x24 >/dev/null 2>&1 &
     xvfb=$!
-    trap 'kill $xvfb 2>/dev/null' EXIT
+    trap 'kill $xvfb 2>/dev/null || true' EXIT
     export DISPLAY=:97
 fi
 dotnet test tests

@@ -55,7 +55,7 @@ namespace GrapeCity.Win.MultiRow
         }
 
         // Enter and Tab commit the edit and move to the next selectable cell.
-        private bool ProcessNextKey(Keys key)
+        private bool MoveOnKey(Keys key)
         {
             if (key != Keys.Enter && key != Keys.Tab) return false;
             MoveCell(false);
@@ -64,12 +64,12 @@ namespace GrapeCity.Win.MultiRow
 
         protected override bool ProcessDialogKey(Keys keyData)
         {
-            return ProcessNextKey(keyData & Keys.KeyCode) || base.ProcessDialogKey(keyData);
+            return MoveOnKey(keyData & Keys.KeyCode) || base.ProcessDialogKey(keyData);
         }
 
         protected override bool ProcessDataGridViewKey(KeyEventArgs e)
         {
-            return ProcessNextKey(e.KeyCode) || base.ProcessDataGridViewKey(e);
+            return MoveOnKey(e.KeyCode) || base.ProcessDataGridViewKey(e);
         }
 
         internal void MoveCell(bool first)
