@@ -73,8 +73,12 @@ namespace clsIDOT
             mudtM = new Data_M[dtb.Rows.Count + 1];
             for (int i = 1; i <= dtb.Rows.Count; i++)
             {
-                mudtKey = mclsCommDB.fncRowToData(dtb.Rows[i - 1], mudtKey);
                 mudtM[i] = mclsCommDB.fncRowToData(dtb.Rows[i - 1], new Data_M());
+            }
+
+            if (0 < dtb.Rows.Count)
+            {
+                mudtKey = mclsCommDB.fncRowToData(dtb.Rows[0], mudtKey);
             }
 
             return dtb.Rows.Count;
