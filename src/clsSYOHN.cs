@@ -53,15 +53,6 @@ namespace clsSYOHN
             return true;
         }
 
-        public bool fnc商品_get(int intKaisya, int intTenpo, long lngCD)
-        {
-            mudtSYOHN = new Data[1];
-            mudtSYOHN[0].mintKAISYA = intKaisya;
-            mudtSYOHN[0].mintTENPO = intTenpo;
-            mudtSYOHN[0].mlngCD = lngCD;
-            return fnc商品_get();
-        }
-
         // 店舗の在庫数（在庫テーブル）
         public bool Fnc在庫取得()
         {

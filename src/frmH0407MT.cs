@@ -932,7 +932,7 @@ namespace H0407MT
             int intCnt = 0;
             foreach (System.Data.DataRow row in modH0407MT.fncGetBara(udtM.lngJAN).Rows)
             {
-                if (!objSYOHN.fnc商品_get(modH0407MT.gintIni会社, modH0407MT.gobjIDOTZ.mudtKey.intTENPO, Conversions.ToLong(row["baracd"])) || objSYOHN.mudtSYOHN[0].mintDELDATE != 0)
+                if (!modH0407MT.fncGetBara商品(objSYOHN, modH0407MT.gobjIDOTZ.mudtKey.intTENPO, row))
                 {
                     return -1;
                 }

@@ -81,13 +81,23 @@ namespace H0407MT
             return gobjCommDB.fncGetTable("SELECT baracd, kosu FROM setbara WHERE kaisya = @p0 AND setcd = @p1 ORDER BY baracd", gintIni会社, lngJan);
         }
 
+        // バラ商品を読込。未登録、削除済みは false
+        public static bool fncGetBara商品(clsSYOHN.mclsSYOHN objSYOHN, int intTenpo, DataRow rowBara)
+        {
+            objSYOHN.mudtSYOHN = new clsSYOHN.mclsSYOHN.Data[1];
+            objSYOHN.mudtSYOHN[0].mintKAISYA = gintIni会社;
+            objSYOHN.mudtSYOHN[0].mintTENPO = intTenpo;
+            objSYOHN.mudtSYOHN[0].mlngCD = Conversions.ToLong(rowBara["baracd"]);
+            return objSYOHN.fnc商品_get() && objSYOHN.mudtSYOHN[0].mintDELDATE == 0;
+        }
+
         // セット商品のバラが全て商品マスタにあれば ""、なければメッセージ
         public static string fncCheck_Bara(int intTenpo, long lngJan)
         {
             var objSYOHN = new clsSYOHN.mclsSYOHN(gobjCommDB);
             foreach (DataRow row in fncGetBara(lngJan).Rows)
             {
-                if (!objSYOHN.fnc商品_get(gintIni会社, intTenpo, Conversions.ToLong(row["baracd"])) || objSYOHN.mudtSYOHN[0].mintDELDATE != 0)
+                if (!fncGetBara商品(objSYOHN, intTenpo, row))
                 {
                     return modMessage.gstrMsgバラ未登録;
                 }
