@@ -271,6 +271,12 @@ namespace H0407MT
             int intTenpo;
             string Desc = "";
 
+            // 上限を超える行は合計にもセットのバラにも入らない
+            if (modH0407MT.gintMAX伝票行 <= intMRow)
+            {
+                return modMessage.gstrMsg明細行数超過;
+            }
+
             // 商品マスタ取得
             intTenpo = (int)modMyTool.fncCheck_CInt(txtTenpo.Text);
             modH0407MT.gobjSYOHN.mudtSYOHN = new clsSYOHN.mclsSYOHN.Data[1];
@@ -437,6 +443,11 @@ namespace H0407MT
             else
             {
                 Desc = modMessage.gstrMsg部門未登録;
+            }
+
+            if (modH0407MT.gintMAX伝票行 <= intMRow)
+            {
+                Desc = modMessage.gstrMsg明細行数超過;
             }
 
             if (Strings.StrComp(Desc, "", Constants.vbTextCompare) != 0)

@@ -121,6 +121,29 @@ namespace H0407MT.Tests
         }
 
         [Theory]
+        [InlineData("4900000000016", null)]
+        [InlineData("0", "10")]
+        public void RowPastSlipLimit_Refused(string strJan, string strBumon)
+        {
+            int intLast = modH0407MT.gintMAX伝票行;
+            for (int i = 0; i < intLast; i++)
+            {
+                Enter(i, "JAN", "4900000000016");
+            }
+
+            NoMessages();
+            Enter(intLast, "JAN", strJan);
+            if (strBumon != null)
+            {
+                Enter(intLast, "BUMON", strBumon);
+            }
+
+            Assert.Equal(0L, modH0407MT.gudtMeisai[intLast + 1].lngJAN);
+            Assert.Equal(0, modH0407MT.gudtMeisai[intLast + 1].intBUMON);
+            Assert.Equal(intLast + 1, Grid.RowCount);
+        }
+
+        [Theory]
         [InlineData("99")] // not in the master
         [InlineData("40")] // tax class 7
         public void DepartmentRow_Refused(string strBumon)
