@@ -9,8 +9,13 @@ if [ -n "$missing" ]; then
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $missing >/dev/null
 fi
 ver=$(ls /etc/postgresql | sort -n | tail -1)
-pg_ctlcluster "$ver" main status >/dev/null 2>&1 || pg_ctlcluster "$ver" main start
-until pg_isready -q -h 127.0.0.1; do sleep 1; done
+# The server and the build servers must keep no pipe of the caller's open, or a run that reads it
+# to its end never ends: the server starts with only stdin, stdout and stderr, build servers not at all.
+# pg_started tells that this run started the server.
+pg_ctlcluster "$ver" main status >/dev/null 2>&1 || { pg_started=1
+    python3 -c 'import subprocess, sys; sys.exit(subprocess.call(sys.argv[1:]))' pg_ctlcluster "$ver" main start; }
+export MSBUILDDISABLENODEREUSE=1 UseSharedCompilation=false
+timeout 60 sh -c "until pg_isready -q -h 127.0.0.1; do sleep 1; done"
 pg() { su postgres -c "psql -qtAc \"$1\""; }
 [ "$(pg "SELECT 1 FROM pg_roles WHERE rolname = 'h0407mt'")" = 1 ] || pg "CREATE ROLE h0407mt LOGIN PASSWORD 'h0407mt'"
 [ "$(pg "SELECT 1 FROM pg_database WHERE datname = 'h0407mt'")" = 1 ] || pg "CREATE DATABASE h0407mt OWNER h0407mt"
