@@ -11,8 +11,11 @@ fi
 ver=$(ls /etc/postgresql | sort -n | tail -1)
 # The server and the build servers must keep no pipe of the caller's open, or a run that reads it
 # to its end never ends: the server starts with only stdin, stdout and stderr, build servers not at all.
+# A server killed with its session leaves lock files naming its dead process, which status and the
+# server take for running: ask the server, and drop the socket's lock when no live server holds it.
 # pg_started tells that this run started the server.
-pg_ctlcluster "$ver" main status >/dev/null 2>&1 || { pg_started=1
+pg_isready -q -h 127.0.0.1 || { pg_started=1
+    pgrep -r R,S,D -x postgres >/dev/null || rm -f /var/run/postgresql/.s.PGSQL.*.lock
     python3 -c 'import subprocess, sys; sys.exit(subprocess.call(sys.argv[1:]))' pg_ctlcluster "$ver" main start; }
 export MSBUILDDISABLENODEREUSE=1 UseSharedCompilation=false
 timeout 60 sh -c "until pg_isready -q -h 127.0.0.1; do sleep 1; done"
