@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using Microsoft.VisualBasic.CompilerServices;
@@ -25,9 +24,9 @@ namespace H0407MT
                     {
                         var withBlock = new frmSYOHN_SELECT.mFrmSYOHN_SELECT();
                         var withBlock1 = withBlock;
-                        withBlock1.CommDB = (clsCommDB.mclsCommDB)modH0407MT.gobjCommDB;
+                        withBlock1.CommDB = modH0407MT.gobjCommDB;
                         withBlock1.mintInKaisya = modH0407MT.gintIni会社;
-                        withBlock1.mintInTENPO = Conversions.ToInteger(modMyTool.fncCheck_CInt(txtTenpo.Text));
+                        withBlock1.mintInTENPO = modMyTool.fncCheck_CInt(txtTenpo.Text);
                         withBlock1.mblnMultiSelect = false;
                         withBlock1.mbln初期表示 = false;
                         withBlock1.mblnTaxMode = true;
@@ -37,7 +36,7 @@ namespace H0407MT
                         this.Refresh();
                         if (withBlock.mblnOutFlag)
                         {
-                            ((GrapeCity.Win.MultiRow.NumericUpDownEditingControl)sender).Value = (decimal)withBlock.mudtOutSYOHN[0].lngCD;
+                            ((GrapeCity.Win.MultiRow.NumericUpDownEditingControl)sender).Value = withBlock.mudtOutSYOHN[0].lngCD;
                             GrapeCity.Win.MultiRow.SelectionActions.MoveToNextCell.Execute(mrsMeisai);
                         }
 
@@ -47,11 +46,11 @@ namespace H0407MT
                 case "BUMON":
                     {
                         const int cintRow = 5;
-                        int Index = (int)fnc検索ByMasterGet(cintRow, null);
+                        int Index = fnc検索ByMasterGet(cintRow, null);
                         if (-1 < Index)
                         {
-                            ((GrapeCity.Win.MultiRow.NumericUpDownEditingControl)sender).Value = (decimal)Index;
-                            ((Control)mrsMeisai).Focus();
+                            ((GrapeCity.Win.MultiRow.NumericUpDownEditingControl)sender).Value = Index;
+                            mrsMeisai.Focus();
                             GrapeCity.Win.MultiRow.SelectionActions.MoveToNextCell.Execute(mrsMeisai);
                         }
 
@@ -66,8 +65,8 @@ namespace H0407MT
 
         private void mrsMeisai_CellValidating(object sender, GrapeCity.Win.MultiRow.CellValidatingEventArgs e)
         {
-            int intMRow = (int)((GrapeCity.Win.MultiRow.Section)mrsMeisai.CurrentRow).Index;
-            if (fncCheckSet_MrsValue(RuntimeHelpers.GetObjectValue(sender), e))
+            int intMRow = mrsMeisai.CurrentRow.Index;
+            if (fncCheckSet_MrsValue(sender, e))
             {
                 subDisp_MeisaiArray(intMRow);
                 subTotal_Mrs();
@@ -83,7 +82,7 @@ namespace H0407MT
 
         private bool fncCheckSet_MrsValue(object sender, GrapeCity.Win.MultiRow.CellValidatingEventArgs e)
         {
-            int intMRow = (int)((GrapeCity.Win.MultiRow.Section)mrsMeisai.CurrentRow).Index;
+            int intMRow = mrsMeisai.CurrentRow.Index;
             string strDesc = "";
 
             // 明細配列の行数の拡張
@@ -111,13 +110,13 @@ namespace H0407MT
                                 mstrNextFocus = "BUMON";
                             }
 
-                            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "JAN_NM"]).Value = modMessage.gstrMsg部門扱い;
+                            mrsMeisai[intMRow, "JAN_NM"].Value = modMessage.gstrMsg部門扱い;
                             // Only when the row previously held a product: its product data and
                             // initial prices are wiped so stale product amounts do not stay on a
                             // row that is now entered by department.
                             if (0L < modH0407MT.gudtMeisai[intMRow + 1].lngJAN)
                             {
-                                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "BUMON_NM"]).Value = "";
+                                mrsMeisai[intMRow, "BUMON_NM"].Value = "";
                                 modH0407MT.gobjSYOHN.mudtSYOHN = new clsSYOHN.mclsSYOHN.Data[1];
                                 // Writing an empty product record zeroes the JAN, prices and
                                 // totals of the row while keeping the quantity, which
@@ -140,7 +139,7 @@ namespace H0407MT
                             // not in EOS mode; re-entering the same code keeps it.
                             if (!mblnEOS & modH0407MT.gudtMeisai[intMRow + 1].lngJAN != lngWK)
                             {
-                                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "EOS"]).Value = "";
+                                mrsMeisai[intMRow, "EOS"].Value = "";
                             }
                         }
 
@@ -169,7 +168,7 @@ namespace H0407MT
                         }
 
                         // エラー行判定
-                        if (((GrapeCity.Win.MultiRow.Section)mrsMeisai.Rows[intMRow]).Cells[0].Style.BackColor == Color.Orange)
+                        if (mrsMeisai.Rows[intMRow].Cells[0].Style.BackColor == Color.Orange)
                         {
                             ChageRowColor(intMRow, Color.GreenYellow);
                             modH0407MT.gudtMeisai[intMRow + 1].intERR = 0;
@@ -208,7 +207,7 @@ namespace H0407MT
                         }
 
                         // エラー行判定
-                        if (((GrapeCity.Win.MultiRow.Section)mrsMeisai.Rows[intMRow]).Cells[0].Style.BackColor == Color.Orange)
+                        if (mrsMeisai.Rows[intMRow].Cells[0].Style.BackColor == Color.Orange)
                         {
                             ChageRowColor(intMRow, Color.GreenYellow);
                             modH0407MT.gudtMeisai[intMRow + 1].intERR = 0;
@@ -278,7 +277,7 @@ namespace H0407MT
             }
 
             // 商品マスタ取得
-            intTenpo = (int)modMyTool.fncCheck_CInt(txtTenpo.Text);
+            intTenpo = modMyTool.fncCheck_CInt(txtTenpo.Text);
             modH0407MT.gobjSYOHN.mudtSYOHN = new clsSYOHN.mclsSYOHN.Data[1];
             modH0407MT.gobjSYOHN.mudtSYOHN[0].mintKAISYA = modH0407MT.gintIni会社;
             modH0407MT.gobjSYOHN.mudtSYOHN[0].mintTENPO = intTenpo;
@@ -294,7 +293,7 @@ namespace H0407MT
                 return modMessage.gstrMsg商品未登録;
             }
 
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "JAN_NM"]).Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mstrNM;
+            mrsMeisai[intMRow, "JAN_NM"].Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mstrNM;
 
             // Set items (SETKUB 1) must pass fncCheck_Bara before the row is accepted; a non-empty
             // result stops the entry.
@@ -318,7 +317,7 @@ namespace H0407MT
                 return modMessage.gstrMsg部門未登録;
             }
 
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "BUMON_NM"]).Value = modH0407MT.gobjBumon.mudtBUMON[0].mstrNM;
+            mrsMeisai[intMRow, "BUMON_NM"].Value = modH0407MT.gobjBumon.mudtBUMON[0].mstrNM;
 
             // 仕入税区分が’９’の場合は部門マスタの値に置き換え
             if (modH0407MT.gobjSYOHN.mudtSYOHN[0].mintSIRTAX == 9)
@@ -362,7 +361,7 @@ namespace H0407MT
             {
                 if (modH0407MT.gobjSYOHN.mudtSYOHN[0].mintSETKUB == 1)
                 {
-                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "ZAIKO"]).Value = "ｾｯﾄ商品 管理外";
+                    mrsMeisai[intMRow, "ZAIKO"].Value = "ｾｯﾄ商品 管理外";
                     return "";
                 }
 
@@ -371,7 +370,7 @@ namespace H0407MT
                 // it fails.
                 if (modH0407MT.gintSyohnTenpoLock == 0)
                 {
-                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "ZAIKO"]).Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mdecZKOSU.ToString("###,##0");
+                    mrsMeisai[intMRow, "ZAIKO"].Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mdecZKOSU.ToString("###,##0");
                 }
                 else
                 {
@@ -381,11 +380,11 @@ namespace H0407MT
                     withBlock.mlngCd = lngJan;
                     if (modH0407MT.gobjSYOHN.Fnc在庫取得())
                     {
-                        ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "ZAIKO"]).Value = modH0407MT.gobjSYOHN.mdecZKOSU.ToString("#,##0");
+                        mrsMeisai[intMRow, "ZAIKO"].Value = modH0407MT.gobjSYOHN.mdecZKOSU.ToString("#,##0");
                     }
                     else
                     {
-                        ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "ZAIKO"]).Value = "";
+                        mrsMeisai[intMRow, "ZAIKO"].Value = "";
                     }
                 }
             }
@@ -414,7 +413,7 @@ namespace H0407MT
             blnRet = modH0407MT.gobjBumon.fnc部門_get();
             if (blnRet == true)
             {
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "BUMON_NM"]).Value = modH0407MT.gobjBumon.mudtBUMON[0].mstrNM;
+                mrsMeisai[intMRow, "BUMON_NM"].Value = modH0407MT.gobjBumon.mudtBUMON[0].mstrNM;
                 intSIRTAX = modH0407MT.gobjBumon.mudtBUMON[0].mintSIRTAX;
                 switch (intSIRTAX)
                 {
@@ -496,7 +495,7 @@ namespace H0407MT
 
             // Ｄ金額セット
             int Index = intMRow + 1;
-            intDate = (int)modMyTool.fncCheck_CInt(txtSDate.Text);
+            intDate = modMyTool.fncCheck_CInt(txtSDate.Text);
             var withBlock = modH0407MT.gudtMeisai;
             withBlock[Index].decDKIN = decDKINN;
             switch (withBlock[Index].intTAXKUBN)
@@ -514,7 +513,7 @@ namespace H0407MT
                         {
                             // Otherwise the tax-included price is computed with the department's
                             // rate for the slip date (txtSDate).
-                            withBlock[Index].decDKINS = (decimal)modMyTool.fncGet税込額(withBlock[Index].decDKIN, modH0407MT.gint端数処理, withBlock[Index].intBUMON, intDate);
+                            withBlock[Index].decDKINS = modMyTool.fncGet税込額(withBlock[Index].decDKIN, modH0407MT.gint端数処理, withBlock[Index].intBUMON, intDate);
                         }
 
                         break;
@@ -540,7 +539,7 @@ namespace H0407MT
 
             // Ｕ金額セット
             int Index = intMRow + 1;
-            intDate = (int)modMyTool.fncCheck_CInt(txtSDate.Text);
+            intDate = modMyTool.fncCheck_CInt(txtSDate.Text);
             var withBlock = modH0407MT.gudtMeisai;
             withBlock[Index].decUKIN = decUKINN;
             switch (withBlock[Index].intTAXKUBN)
@@ -554,7 +553,7 @@ namespace H0407MT
                         }
                         else
                         {
-                            withBlock[Index].decUKINS = (decimal)modMyTool.fncGet税込額(withBlock[Index].decUKIN, modH0407MT.gint端数処理, withBlock[Index].intBUMON, intDate);
+                            withBlock[Index].decUKINS = modMyTool.fncGet税込額(withBlock[Index].decUKIN, modH0407MT.gint端数処理, withBlock[Index].intBUMON, intDate);
                         }
 
                         break;
@@ -609,7 +608,7 @@ namespace H0407MT
                 withBlock[Index].intSKUBN = 0;
                 withBlock[Index].intZKOSIN = 0;
             }
-            withBlock[Index].intNDATE = (int)modMyTool.fncCheck_CInt(txtSDate.Text);
+            withBlock[Index].intNDATE = modMyTool.fncCheck_CInt(txtSDate.Text);
         }
 
 
@@ -618,18 +617,18 @@ namespace H0407MT
             // 明細情報を配列からセット
             int Index = intMRow + 1;
             var withBlock = modH0407MT.gudtMeisai;
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "JAN"]).Value = (object)withBlock[Index].lngJAN;
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "KOSU"]).Value = (object)withBlock[Index].decKOSU;
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "BUMON"]).Value = (object)withBlock[Index].intBUMON;
+            mrsMeisai[intMRow, "JAN"].Value = withBlock[Index].lngJAN;
+            mrsMeisai[intMRow, "KOSU"].Value = withBlock[Index].decKOSU;
+            mrsMeisai[intMRow, "BUMON"].Value = withBlock[Index].intBUMON;
             // Cost columns are written only when cost display is enabled.
             if (0 < modH0407MT.gintIni下代表示)
             {
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "DKIN"]).Value = (object)withBlock[Index].decDKIN;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "DKEI"]).Value = (object)withBlock[Index].decDKEI;
+                mrsMeisai[intMRow, "DKIN"].Value = withBlock[Index].decDKIN;
+                mrsMeisai[intMRow, "DKEI"].Value = withBlock[Index].decDKEI;
             }
 
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "UKIN"]).Value = (object)withBlock[Index].decUKIN;
-            ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[intMRow, "UKEI"]).Value = (object)withBlock[Index].decUKEI;
+            mrsMeisai[intMRow, "UKIN"].Value = withBlock[Index].decUKIN;
+            mrsMeisai[intMRow, "UKEI"].Value = withBlock[Index].decUKEI;
             SetForeColor(intMRow);
         }
 
@@ -647,12 +646,12 @@ namespace H0407MT
             {
                 int Index = i - 1;
                 modH0407MT.gudtMeisai[i].intLine = i;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "JAN"]).Value = (object)modH0407MT.gudtMeisai[i].lngJAN;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "BUMON"]).Value = (object)modH0407MT.gudtMeisai[i].intBUMON;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "KOSU"]).Value = (object)modH0407MT.gudtMeisai[i].decKOSU;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "UKIN"]).Value = (object)modH0407MT.gudtMeisai[i].decUKIN;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "UKEI"]).Value = (object)modH0407MT.gudtMeisai[i].decUKEI;
-                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "BUMON_NM"]).Value = modMyMF_IndexGet.fncGetNM_MyTable(modMyMF_IndexGet.gdtbBUMON, modH0407MT.gudtMeisai[i].intBUMON);
+                mrsMeisai[Index, "JAN"].Value = modH0407MT.gudtMeisai[i].lngJAN;
+                mrsMeisai[Index, "BUMON"].Value = modH0407MT.gudtMeisai[i].intBUMON;
+                mrsMeisai[Index, "KOSU"].Value = modH0407MT.gudtMeisai[i].decKOSU;
+                mrsMeisai[Index, "UKIN"].Value = modH0407MT.gudtMeisai[i].decUKIN;
+                mrsMeisai[Index, "UKEI"].Value = modH0407MT.gudtMeisai[i].decUKEI;
+                mrsMeisai[Index, "BUMON_NM"].Value = modMyMF_IndexGet.fncGetNM_MyTable(modMyMF_IndexGet.gdtbBUMON, modH0407MT.gudtMeisai[i].intBUMON);
                 if (0L < modH0407MT.gudtMeisai[i].lngJAN)
                 {
                     // 商品マスタから商品名称取得
@@ -662,16 +661,16 @@ namespace H0407MT
                     bool blnRet = modH0407MT.gobjSYOHN.fnc商品_get();
                     if (blnRet == true && modH0407MT.gobjSYOHN.mudtSYOHN[0].mintDELDATE == 0)
                     {
-                        ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "JAN_NM"]).Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mstrNM;
+                        mrsMeisai[Index, "JAN_NM"].Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mstrNM;
                         if (modH0407MT.gblnUseZAIKO)
                         {
                             if (modH0407MT.gobjSYOHN.mudtSYOHN[0].mintSETKUB == 1)
                             {
-                                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "ZAIKO"]).Value = "ｾｯﾄ商品 管理外";
+                                mrsMeisai[Index, "ZAIKO"].Value = "ｾｯﾄ商品 管理外";
                             }
                             else if (modH0407MT.gintSyohnTenpoLock == 0)
                             {
-                                ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "ZAIKO"]).Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mdecZKOSU.ToString("###,##0");
+                                mrsMeisai[Index, "ZAIKO"].Value = modH0407MT.gobjSYOHN.mudtSYOHN[0].mdecZKOSU.ToString("###,##0");
                             }
                             else
                             {
@@ -681,18 +680,18 @@ namespace H0407MT
                                 withBlock.mlngCd = modH0407MT.gudtMeisai[i].lngJAN;
                                 if (modH0407MT.gobjSYOHN.Fnc在庫取得())
                                 {
-                                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "ZAIKO"]).Value = modH0407MT.gobjSYOHN.mdecZKOSU.ToString("#,##0");
+                                    mrsMeisai[Index, "ZAIKO"].Value = modH0407MT.gobjSYOHN.mdecZKOSU.ToString("#,##0");
                                 }
                                 else
                                 {
-                                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "ZAIKO"]).Value = "";
+                                    mrsMeisai[Index, "ZAIKO"].Value = "";
                                 }
                             }
                         }
                     }
                     else
                     {
-                        ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "JAN_NM"]).Value = modMessage.gstrMsg商品未登録;
+                        mrsMeisai[Index, "JAN_NM"].Value = modMessage.gstrMsg商品未登録;
                     }
 
                     // Rows that have a JAN get their department from the product, so the
@@ -702,13 +701,13 @@ namespace H0407MT
                 else
                 {
                     // 部門扱い
-                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "JAN_NM"]).Value = modMessage.gstrMsg部門扱い;
+                    mrsMeisai[Index, "JAN_NM"].Value = modMessage.gstrMsg部門扱い;
                 }
 
                 if (0 < modH0407MT.gintIni下代表示)
                 {
-                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "DKIN"]).Value = (object)modH0407MT.gudtMeisai[i].decDKIN;
-                    ((GrapeCity.Win.MultiRow.Cell)mrsMeisai[Index, "DKEI"]).Value = (object)modH0407MT.gudtMeisai[i].decDKEI;
+                    mrsMeisai[Index, "DKIN"].Value = modH0407MT.gudtMeisai[i].decDKIN;
+                    mrsMeisai[Index, "DKEI"].Value = modH0407MT.gudtMeisai[i].decDKEI;
                 }
 
                 // 99999999 in intERR marks a row saved with an error; it is shown in orange until
@@ -802,13 +801,13 @@ namespace H0407MT
             }
 
             var withBlock = modH0407MT.gobjIDOTZ;
-            withBlock.mudtKey.intKAISYA = (int)modH0407MT.gintIni会社;
-            withBlock.mudtKey.intS_DATE = (int)modMyTool.fncCheck_CInt(txtSDate.Text);
-            withBlock.mudtKey.intTENPO = (int)modMyTool.fncCheck_CInt(txtTenpo.Text);
+            withBlock.mudtKey.intKAISYA = modH0407MT.gintIni会社;
+            withBlock.mudtKey.intS_DATE = modMyTool.fncCheck_CInt(txtSDate.Text);
+            withBlock.mudtKey.intTENPO = modMyTool.fncCheck_CInt(txtTenpo.Text);
             withBlock.mudtKey.intKUBN = cboKUBUN.SelectedIndex + F検索;
             withBlock.mudtKey.intATEN = 0;
-            withBlock.mudtKey.intDDATE = (int)modMyTool.fncCheck_CInt(txtDDate.Text);
-            withBlock.mudtKey.intDENP = (int)modMyTool.fncCheck_CInt(txtDenp.Text);
+            withBlock.mudtKey.intDDATE = modMyTool.fncCheck_CInt(txtDDate.Text);
+            withBlock.mudtKey.intDENP = modMyTool.fncCheck_CInt(txtDenp.Text);
             Log = false;
             var loopTo = mrsMeisai.RowCount - 2;
             for (intRowCnt = 0; intRowCnt <= loopTo; intRowCnt++)
