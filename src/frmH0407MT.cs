@@ -23,15 +23,13 @@ namespace H0407MT
                 case "JAN":
                     {
                         var withBlock = new frmSYOHN_SELECT.mFrmSYOHN_SELECT();
-                        var withBlock1 = withBlock;
-                        withBlock1.CommDB = modH0407MT.gobjCommDB;
-                        withBlock1.mintInKaisya = modH0407MT.gintIni会社;
-                        withBlock1.mintInTENPO = modMyTool.fncCheck_CInt(txtTenpo.Text);
-                        withBlock1.mblnMultiSelect = false;
-                        withBlock1.mbln初期表示 = false;
-                        withBlock1.mblnTaxMode = true;
-                        withBlock1.mintSyohnTenpoLock = modH0407MT.gintSyohnTenpoLock;
-                        withBlock1 = null;
+                        withBlock.CommDB = modH0407MT.gobjCommDB;
+                        withBlock.mintInKaisya = modH0407MT.gintIni会社;
+                        withBlock.mintInTENPO = modMyTool.fncCheck_CInt(txtTenpo.Text);
+                        withBlock.mblnMultiSelect = false;
+                        withBlock.mbln初期表示 = false;
+                        withBlock.mblnTaxMode = true;
+                        withBlock.mintSyohnTenpoLock = modH0407MT.gintSyohnTenpoLock;
                         withBlock.ShowDialog();
                         this.Refresh();
                         if (withBlock.mblnOutFlag)
@@ -764,20 +762,19 @@ namespace H0407MT
                 }
             }
 
-            var withBlock1 = this;
             if (modH0407MT.gbln数量小数桁)
             {
                 // Only the non-tax totals are displayed; the tax-included sums are collected but
                 // not shown.
-                withBlock1.lblTkosu.Text = Strings.Format(decKosu, "##,###,###,##0.00");
+                lblTkosu.Text = Strings.Format(decKosu, "##,###,###,##0.00");
             }
             else
             {
-                withBlock1.lblTkosu.Text = Strings.Format(decKosu, "##,###,###,##0");
+                lblTkosu.Text = Strings.Format(decKosu, "##,###,###,##0");
             }
 
-            withBlock1.lblTDkei.Text = Strings.Format(decDkei, "##,###,###,##0");
-            withBlock1.lblTUkei.Text = Strings.Format(decUkei, "##,###,###,##0");
+            lblTDkei.Text = Strings.Format(decDkei, "##,###,###,##0");
+            lblTUkei.Text = Strings.Format(decUkei, "##,###,###,##0");
         }
 
         /// <summary>
