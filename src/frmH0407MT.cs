@@ -168,7 +168,7 @@ namespace H0407MT
                         // エラー行判定
                         if (mrsMeisai.Rows[intMRow].Cells[0].Style.BackColor == Color.Orange)
                         {
-                            ChageRowColor(intMRow, Color.GreenYellow);
+                            ChangeRowColor(intMRow, Color.GreenYellow);
                             modH0407MT.gudtMeisai[intMRow + 1].intERR = 0;
                         }
 
@@ -207,7 +207,7 @@ namespace H0407MT
                         // エラー行判定
                         if (mrsMeisai.Rows[intMRow].Cells[0].Style.BackColor == Color.Orange)
                         {
-                            ChageRowColor(intMRow, Color.GreenYellow);
+                            ChangeRowColor(intMRow, Color.GreenYellow);
                             modH0407MT.gudtMeisai[intMRow + 1].intERR = 0;
                         }
 
@@ -712,7 +712,7 @@ namespace H0407MT
                 // it is corrected.
                 if (modH0407MT.gudtMeisai[i].intERR == 99999999)
                 {
-                    ChageRowColor(Index, Color.Orange);
+                    ChangeRowColor(Index, Color.Orange);
                 }
 
                 SetForeColor(Index);
@@ -914,7 +914,7 @@ namespace H0407MT
         }
 
         // 行全体の背景色
-        private void ChageRowColor(int intMRow, Color color)
+        private void ChangeRowColor(int intMRow, Color color)
         {
             foreach (DataGridViewCell cell in mrsMeisai.Rows[intMRow].Cells)
             {
